@@ -62,6 +62,7 @@ namespace MdbConverter2010
           {
             accAppComObj.Quit(AcQuitOption.acQuitSaveNone);
           }
+          dateAndTime = DateTime.Now;
           dateStr = dateAndTime.ToLongDateString() + " -- " + dateAndTime.ToLongTimeString();
           sw.WriteLine("End time: " + dateStr);
           Console.WriteLine("End time: " + dateStr);
@@ -76,7 +77,7 @@ namespace MdbConverter2010
         {
           string dbPath = sr.ReadLine();
           Console.WriteLine("Converting:  " + dbPath);
-          string dirName = Path.GetDirectoryName(dbPath);
+          string dirName = Path.GetDirectoryName(dbPath) ?? "";
           string dbFileName = Path.GetFileNameWithoutExtension(dbPath);
           string extFileName = Path.GetExtension(dbPath);
           string acc2010FileName = dbFileName + "_new" + extFileName;
@@ -151,6 +152,7 @@ namespace MdbConverter2010
             sw.WriteLine("Converting " + dbPath + " failed: " + ex.ToString());
           }
         }
+        sr.Close();
 
         // Quit without saving so the hidden Access instance does not linger after the batch.
         if (accAppComObj != null)
