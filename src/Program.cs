@@ -54,10 +54,10 @@ namespace MdbConverter2010
           // version is registered, and the run stops before any file is read.
           accAppComObj = (Microsoft.Office.Interop.Access.Application)Activator.CreateInstance(Type.GetTypeFromProgID("Access.Application.14"), true);
         }
-        catch (System.Exception ex3)
+        catch (System.Exception ex)
         {
-          sw.WriteLine("AccessMDBConverter: Unable to start Access 2010 -> " + ex3.ToString());
-          Console.WriteLine("AccessMDBConverter: Unable to start Access 2010 -> " + ex3.ToString());
+          sw.WriteLine("AccessMDBConverter: Unable to start Access 2010 -> " + ex.ToString());
+          Console.WriteLine("AccessMDBConverter: Unable to start Access 2010 -> " + ex.ToString());
           if (accAppComObj != null)
           {
             accAppComObj.Quit(AcQuitOption.acQuitSaveNone);
@@ -135,9 +135,9 @@ namespace MdbConverter2010
                 sw.WriteLine("Converting " + dbPath + " successfull");
                 continue;
               }
-              catch (System.Exception ex2)
+              catch (System.Exception ex)
               {
-                sw.WriteLine("Converting " + dbPath + " failed:" + ex2.ToString());
+                sw.WriteLine("Converting " + dbPath + " failed:" + ex.ToString());
                 continue;
               }
             }
