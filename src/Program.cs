@@ -41,8 +41,6 @@ namespace MdbConverter2010
         sw.WriteLine("AccessMDBConverter: Start Converting");
         Console.WriteLine("AccessMDBConverter: Start Converting");
 
-        // This reuses the time captured above, so it is the same value already built.
-        dateStr = dateAndTime.ToLongDateString() + " -- " + dateAndTime.ToLongTimeString();
         sw.WriteLine("Start time: " + dateStr);
         sw.WriteLine("********************************************************************************************");
         Console.WriteLine("Start time: " + dateStr);
