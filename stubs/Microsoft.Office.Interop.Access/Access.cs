@@ -1,7 +1,6 @@
 // A replacement for Office's Access interop assembly, holding only what src/Program.cs uses, so
-// that the program builds where Office isn't installed. Where Access 2010 is installed, the
-// project references Office's own assembly instead. No class here implements Application: the
-// program reaches Access only by COM activation of its ProgID.
+// that the program builds where Office isn't installed. No class here implements Application:
+// the program reaches Access only by COM activation of its ProgID.
 namespace Microsoft.Office.Interop.Access
 {
   public enum AcFileFormat
